@@ -1,0 +1,14 @@
+using DG.Tweening;
+using Lanvinor;
+using Lanvinor.Animancer;
+using UnityEngine;
+using UnityEngine.UI;
+
+namespace Game
+{
+    /// <summary>
+    /// Concrete component for the generic bear animator base.
+    /// </summary>
+    [DisallowMultipleComponent]
+    public sealed class BearAnimator : BearAnimator<BearAnimator> { }
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using PublisherConfig;
+using Lanvinor;
+using UniRx;
+using Sirenix.OdinInspector;
+using UnityEngine.Events;
+using Lanvinor.ReactiveUI;
+
+namespace Game
+{
+    /// <summary>
+    /// Type arguments tie the base manager to this game's purchase and rewarded-ad models.
+    /// </summary>
+    [DisallowMultipleComponent]
+    public class PlatformServicesManager : LanvinorPlatformServicesManager<PlatformServicesManager, IapModel, RewardedAdModel>
+    {
+    }
+}
