@@ -57,7 +57,7 @@ namespace Game
                 // Starts at the spawn point and tweens back to local zero, its resting spot inside
                 // the ball.
                 ball.tweenable.DOLocalMove(Vector3.zero, gotoInitPosTweenTime);
-                ball.spawnedOnLvl = C.I.saveM.save.level;
+                ball.spawnedOnLvl = C.I.saveM.save.level.Value;
             }
         }
         

@@ -4,8 +4,6 @@ using System.Linq;
 using DG.Tweening;
 using Lanvinor;
 using MonsterLove.StateMachine;
-using RootMotion.Demos;
-using RootMotion.Dynamics;
 using RootMotion.FinalIK;
 using Sirenix.OdinInspector;
 using UnityEngine;
@@ -205,10 +203,10 @@ namespace Game
             hitByBallCounter = 0;
             State = AiState.None;
 
-            // The handle is nulled before Kill, so the Kill call gets null and any pending delayed
-            // IK retarget still runs. Nulling does make IsSwitchingTableSide false at once.
-            switchTableSideChangeIkTargetsDelayHandler = null;
+            // The pending delayed IK retarget is killed before the handle is dropped, which makes
+            // IsSwitchingTableSide false at once.
             DOTween.Kill(switchTableSideChangeIkTargetsDelayHandler);
+            switchTableSideChangeIkTargetsDelayHandler = null;
             DOTween.Kill(tweenable);
 
             tweenable._Reset();
@@ -445,10 +443,9 @@ namespace Game
             else rndPaw.FindAndSetStaticTarget();
 
             rndPaw.ReachTargets();
-            // The second paw moves when the roll is above the chance, so a higher
-            // bearCoverCupWithSecondPawChance makes a second cover less likely.
+            // The second paw moves when the roll is under its chance, as the first does.
             if (UnityEngine.Random.value
-                > LvlSetting.bearCoverCupWithSecondPawChance * CupCoverChangeMultFromDrunkness)
+                < LvlSetting.bearCoverCupWithSecondPawChance * CupCoverChangeMultFromDrunkness)
             {
                 BearPaw anotherPaw = GetAnotherPaw(rndPaw);
                 if (UnityEngine.Random.value < LvlSetting.bearPawPatrolChance)

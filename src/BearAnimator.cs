@@ -1,6 +1,5 @@
 using DG.Tweening;
 using Lanvinor;
-using Lanvinor.Animancer;
 using UnityEngine;
 using UnityEngine.UI;
 

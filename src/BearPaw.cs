@@ -1,7 +1,5 @@
 using DG.Tweening;
 using Lanvinor;
-using Lanvinor.DoTween;
-using Lanvinor.IEnumerableExtensions;
 using RootMotion.FinalIK;
 using Sirenix.OdinInspector;
 using UnityEngine;

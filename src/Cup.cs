@@ -2,7 +2,6 @@ using Lanvinor;
 using DG.Tweening;
 using UnityEngine;
 using Sirenix.OdinInspector;
-using Sirenix.Serialization;
 using System;
 using System.Linq;
 

@@ -11,7 +11,7 @@ namespace Game {
 
 		[Button]
 		public void AddCurrency() {
-			Global.I.saveM.save.currency.Value += 50;
+			C.I.saveM.save.currency.Value += 50;
 		}
 
 		[Button]
@@ -19,13 +19,13 @@ namespace Game {
 			// Only hats named with the prefix "hat " are picked up; hats already in the DB by id
 			// are skipped, so running this twice adds no duplicates.
 			foreach (Transform hat in FindObjectOfType<Bear>().transform.FindDeepChildrenStartsWith("hat ", true)) {
-				if (ShopItemDB.I.shopItems.Find(i => i.id == hat.name)) {
+				if (P.I.shopItems.Find(i => i.id == hat.name)) {
 					continue;
 				}
 				
 				ShopItemModel model = new ShopItemModel();
 				model.id = hat.name;
-				ShopItemDB.I.shopItems.Add(model);
+				P.I.shopItems.Add(model);
 			}
 		}
 

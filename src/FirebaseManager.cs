@@ -83,7 +83,7 @@ namespace Game {
 		/// per save apply and not on every later change.
 		/// </summary>
 		void Handle(SaveAppliedEvent e) {
-			Save save = Global.I.saveM.save;
+			Save save = C.I.saveM.save;
 
 			// Subscriptions with empty bodies still take one value but log nothing.
 			save.currency.Take(1).TakeUntilDestroy(this).Subscribe((_) => {});

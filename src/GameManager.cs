@@ -356,6 +356,7 @@ namespace Game
         private void Handle(BallHitCollectableCurrencyEvent e) {
             e.collectable.Collect();
             save.currency.Value += e.collectable.value;
+            gameplayUi.ShowCurrencyCollected(e.collectable, e.collectable.value);
             AudioController.Play("collect currency");
         }
 
@@ -530,6 +531,7 @@ namespace Game
 
             // A scored cup returns the ball, so a throw that hits costs nothing in net.
             Balls++;
+            gameplayUi.ShowCupScoredText(e.cup, 1);
             ballsHolder.Dispose(e.ball);
             
             // When all cups are cleared, the bear takes its cue from DecideAfterAllCupsCleared, so

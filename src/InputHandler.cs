@@ -2,7 +2,6 @@ using Lanvinor;
 using Sirenix.OdinInspector;
 using TouchScript.Gestures;
 using UnityEngine;
-using UnityEngine.Serialization;
 
 namespace Game {
     /// <summary>

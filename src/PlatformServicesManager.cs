@@ -1,10 +1,8 @@
 using UnityEngine;
-using PublisherConfig;
 using Lanvinor;
 using UniRx;
 using Sirenix.OdinInspector;
 using UnityEngine.Events;
-using Lanvinor.ReactiveUI;
 
 namespace Game
 {
