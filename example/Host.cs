@@ -1,0 +1,98 @@
+using System;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using Game;
+using TMPro;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+using VoxelBusters.NativePlugins;
+
+namespace Example
+{
+    // Turns typed lines into pointer, click and key input and runs the player loop.
+    public static class Host
+    {
+        public static void Run(TextReader input)
+        {
+            string line;
+            while ((line = input.ReadLine()) != null)
+                if (!Execute(line))
+                    return;
+            Application.Quit();
+            Engine.RunFrame();
+        }
+
+        // Runs one line; false once the game quit.
+        public static bool Execute(string line)
+        {
+            Console.WriteLine("> " + line);
+            var parts = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
+            var cmd = parts.Length > 0 ? parts[0] : "";
+            var arg = parts.Length > 1 ? parts[1].Trim() : "";
+            var frames = 1;
+            try
+            {
+                switch (cmd)
+                {
+                    case "press": Input.SetMousePosition(Point(arg)); Input.SetMouseButton(true); break;
+                    case "move": Input.SetMousePosition(Point(arg)); break;
+                    case "release": Input.SetMouseButton(false); break;
+                    case "click":
+                        if (!EventSystem.Click(arg) && !NativeDialogs.Click(arg))
+                            Console.WriteLine($"no button {arg}");
+                        break;
+                    case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); frames = 2; break;
+                    case "wait": frames = Math.Max(1, (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); break;
+                    case "screen": PrintScreen(); break;
+                    case "quit": Application.Quit(); break;
+                    case "": case "#": break;
+                    default: Console.WriteLine($"unknown command: {line} (press X Y, move X Y, release, click NAME, key NAME, wait SECONDS, screen, quit)"); break;
+                }
+            }
+            catch (FormatException) { Console.WriteLine($"bad arguments: {line}"); }
+            catch (ArgumentException) { Console.WriteLine($"bad arguments: {line}"); }
+            for (var i = 0; i < frames && !Engine.QuitRequested; i++)
+                Engine.RunFrame();
+            return !Engine.QuitRequested;
+        }
+
+        static Vector2 Point(string arg)
+        {
+            var xy = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(s => float.Parse(s, CultureInfo.InvariantCulture)).ToArray();
+            if (xy.Length != 2) throw new FormatException();
+            return new Vector2(xy[0], xy[1]);
+        }
+
+        // The active texts, buttons and toggles, and where the cups and the ball in hand are on the screen.
+        public static void PrintScreen()
+        {
+            var texts = UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>();
+            foreach (var t in texts)
+                Console.WriteLine($"text {(texts.Count(o => o.name == t.name) > 1 ? t.transform.parent.name + "/" : "")}{t.name}: {t.text}");
+            var buttons = UnityEngine.Object.FindObjectsOfType<Button>();
+            foreach (var b in buttons.Where(b => b.interactable))
+                Console.WriteLine($"button {(buttons.Count(o => o.name == b.name) > 1 ? b.transform.parent.name + "/" : "")}{b.name}");
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<Toggle>())
+                Console.WriteLine($"toggle {t.name}: {(t.isOn ? "on" : "off")}");
+            var cam = Camera.main;
+            if (!cam || !C.I.screenM.IsShown(ScreenID.Gameplay)) return;
+            foreach (var cup in UnityEngine.Object.FindObjectsOfType<Cup>().Where(c => !c.scored).OrderBy(c => c.transform.position.x))
+                Console.WriteLine($"{(cup.isSobering ? "sobering cup" : "cup")} at {Pixels(cam, cup.lid.transform.position)}");
+            foreach (var paw in UnityEngine.Object.FindObjectsOfType<BearPaw>().Where(p => p.HasSomeTarget))
+                Console.WriteLine($"bear paw at {Pixels(cam, paw.transform.position)}");
+            foreach (var c in UnityEngine.Object.FindObjectsOfType<Collectable>().Where(c => !c.collected))
+                Console.WriteLine($"{c.name} at {Pixels(cam, c.transform.position)}");
+            foreach (var t in UnityEngine.Object.FindObjectsOfType<BearPawTarget>()) Console.WriteLine("DEBUG " + t.name + " " + (t.cup ? t.cup.name : "-"));
+            var ball = UnityEngine.Object.FindObjectOfType<BallsHolder>()?.ball;
+            if (ball) Console.WriteLine($"ball at {Pixels(cam, ball.tweenable.position)}");
+        }
+
+        static string Pixels(Camera cam, Vector3 world)
+        {
+            var p = cam.WorldToScreenPoint(world);
+            return $"{Mathf.RoundToInt(p.x)} {Mathf.RoundToInt(p.y)}";
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Game
+{
+    public enum BearDrunkLevel
+    {
+        Sober,
+        Drunk,
+        VeryDrunk
+    }
+}

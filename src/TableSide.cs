@@ -1,0 +1,9 @@
+namespace Game
+{
+    public enum TableSide
+    {
+        None,
+        L,
+        R
+    }
+}

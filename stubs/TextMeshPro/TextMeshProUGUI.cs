@@ -1,0 +1,10 @@
+// Stand-in for TextMeshPro's UI text: a uGUI graphic holding the string it shows.
+using UnityEngine.UI;
+
+namespace TMPro
+{
+    public class TextMeshProUGUI : MaskableGraphic
+    {
+        public string text = "";
+    }
+}
