@@ -21,7 +21,6 @@ namespace Example
                 if (!Execute(line))
                     return;
             Application.Quit();
-            Engine.RunFrame();
         }
 
         // Runs one line; false once the game quit.
@@ -43,12 +42,15 @@ namespace Example
                         if (!EventSystem.Click(arg) && !NativeDialogs.Click(arg))
                             Console.WriteLine($"no button {arg}");
                         break;
-                    case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); frames = 2; break;
+                    case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); frames = 2; break; // down, then up
                     case "wait": frames = Math.Max(1, (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); break;
                     case "screen": PrintScreen(); break;
                     case "quit": Application.Quit(); break;
-                    case "": case "#": break;
-                    default: Console.WriteLine($"unknown command: {line} (press X Y, move X Y, release, click NAME, key NAME, wait SECONDS, screen, quit)"); break;
+                    case "": break;
+                    default:
+                        if (!cmd.StartsWith("#"))
+                            Console.WriteLine($"unknown command: {line} (press X Y, move X Y, release, click NAME, key NAME, wait SECONDS, screen, quit)");
+                        break;
                 }
             }
             catch (FormatException) { Console.WriteLine($"bad arguments: {line}"); }
@@ -65,7 +67,7 @@ namespace Example
             return new Vector2(xy[0], xy[1]);
         }
 
-        // The active texts, buttons and toggles, and where the cups and the ball in hand are on the screen.
+        // The active texts, buttons and toggles; while playing, where the cups, paws, pickups and the ball in hand are.
         public static void PrintScreen()
         {
             var texts = UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>();
@@ -78,13 +80,12 @@ namespace Example
                 Console.WriteLine($"toggle {t.name}: {(t.isOn ? "on" : "off")}");
             var cam = Camera.main;
             if (!cam || !C.I.screenM.IsShown(ScreenID.Gameplay)) return;
-            foreach (var cup in UnityEngine.Object.FindObjectsOfType<Cup>().Where(c => !c.scored).OrderBy(c => c.transform.position.x))
-                Console.WriteLine($"{(cup.isSobering ? "sobering cup" : "cup")} at {Pixels(cam, cup.lid.transform.position)}");
+            foreach (var cup in UnityEngine.Object.FindObjectsOfType<Cup>().Where(c => !c.scored && c.transform.localScale.x > 0).OrderBy(c => c.transform.position.x))
+                Console.WriteLine($"{(cup.isSobering ? "sobering cup" : "cup")} at {Pixels(cam, cup.transform.position + Vector3.up * (Game.TargetY - Game.TableY))}");
             foreach (var paw in UnityEngine.Object.FindObjectsOfType<BearPaw>().Where(p => p.HasSomeTarget))
                 Console.WriteLine($"bear paw at {Pixels(cam, paw.transform.position)}");
             foreach (var c in UnityEngine.Object.FindObjectsOfType<Collectable>().Where(c => !c.collected))
                 Console.WriteLine($"{c.name} at {Pixels(cam, c.transform.position)}");
-            foreach (var t in UnityEngine.Object.FindObjectsOfType<BearPawTarget>()) Console.WriteLine("DEBUG " + t.name + " " + (t.cup ? t.cup.name : "-"));
             var ball = UnityEngine.Object.FindObjectOfType<BallsHolder>()?.ball;
             if (ball) Console.WriteLine($"ball at {Pixels(cam, ball.tweenable.position)}");
         }

@@ -11,19 +11,16 @@ namespace Example
     {
         static List<Object> BuildAssets()
         {
-            Material cupMat = Mat("cup", new Color(0.9f, 0.1f, 0.1f)), soberMat = Mat("sobering cup water", new Color(0.2f, 0.5f, 1f));
-            var assets = new List<Object>
+            Material cup = Mat("cup", new Color(0.9f, 0.1f, 0.1f)), water = Mat("sobering cup water", new Color(0.2f, 0.5f, 1f)),
+                pickup = Mat("collectable", Color.yellow);
+            return new List<Object>
             {
-                cupMat, soberMat, Mat("cup flash", Color.white), new PhysicMaterial("ball default"), new PhysicMaterial("ball close to cup"),
-                Asset(BallPrefab()), Asset(CupPrefab("common cup", cupMat, false)),
-                Asset(CupPrefab("sobering cup", soberMat, true)),
+                cup, water, pickup, Mat("cup flash", Color.white), new PhysicMaterial("ball default"), new PhysicMaterial("ball close to cup"),
+                Asset(BallPrefab()), Asset(CupPrefab("common cup", cup, false)), Asset(CupPrefab("sobering cup", water, true)),
                 Asset(ScoredFxPrefab()), Asset(FloatingTextPrefab("cup CollectFloatingText", "cupScoredText")),
                 Asset(FloatingTextPrefab("currency CollectFloatingText", "currencyCollectedText")),
+                Asset(CollectablePrefab("collectable ball", pickup, true)), Asset(CollectablePrefab("collectable currency", pickup, false)),
             };
-            var collectableMat = Mat("collectable", Color.yellow);
-            assets.Add(Asset(CollectablePrefab("collectable ball", collectableMat, true)));
-            assets.Add(Asset(CollectablePrefab("collectable currency", collectableMat, false)));
-            return assets;
         }
 
         static GameObject Asset(Component root)
@@ -41,8 +38,9 @@ namespace Example
             ball.rb = Rb(ball);
             ball.tweenable = Go("tweenable", ball.transform, Vector3.zero).transform;
             ball.inner = Go("inner", ball.tweenable, Vector3.zero).transform;
-            ball.mainCollider = Sphere("mainCollider", ball.inner, 0.02f, false);
-            ball.externalTrigger = Sphere("externalTrigger", ball.inner, 0.04f, true);
+            // Both the same size: a contact that stops the path (trigger) is also the collision that tells paw and bear.
+            ball.mainCollider = Sphere("mainCollider", ball.inner, 0.025f, false);
+            ball.externalTrigger = Sphere("externalTrigger", ball.inner, 0.025f, true);
             ball.countText = Text("countText", ball.inner, "", new Vector3(0, 0.05f, 0));
             ball.tweenTopPoint = Go("tweenTopPoint", ball.transform, TopPoint - BallPos).transform;
             ball.tweenEndPoint = Go("tweenEndPoint", ball.transform, new Vector3(0, TargetY, CupZ) - BallPos).transform;
@@ -63,8 +61,8 @@ namespace Example
             cup.spawnAnim.duration = 0.3f;
             cup.meshCollider = Add<MeshCollider>("mesh", cup.transform, new Vector3(0, 0.03f, 0));
             cup.meshCollider.transform.localScale = new Vector3(0.08f, 0.06f, 0.08f);
-            cup.ballTarget = Box("ballTarget", cup.transform, new Vector3(0, TargetY - TableY, 0), Vector3.one * 0.2f, true);
-            cup.lid = Box("lid", cup.transform, new Vector3(0, TargetY - TableY, 0), Vector3.one * 0.1f, true);
+            cup.ballTarget = Box("ballTarget", cup.transform, new Vector3(0, TargetY - TableY, 0), Vector3.one * 0.15f, true);
+            cup.lid = Box("lid", cup.transform, new Vector3(0, TargetY - TableY, 0), Vector3.one * 0.08f, true);
             return cup;
         }
 
@@ -86,10 +84,11 @@ namespace Example
 
         static Collectable CollectablePrefab(string name, Material mat, bool ball)
         {
-            var c = Add<Collectable>(name, null, Vector3.zero);
+            // Beside its cup, halfway to the next one: a throw between the two takes it (the ball stops there).
+            var c = Add<Collectable>(name, null, new Vector3(0.12f, 0, 0));
             (c.isBall, c.isCurrency, c.value) = (ball, !ball, ball ? 1 : 10);
             c.collider = c.gameObject.AddComponent<SphereCollider>();
-            ((SphereCollider)c.collider).radius = 0.05f;
+            ((SphereCollider)c.collider).radius = 0.04f;
             c.collider.isTrigger = true;
             c.gameObject.AddComponent<MeshRenderer>().sharedMaterial = mat;
             c.collectPs = Add<ParticleSystem>("collectPs", c.transform, Vector3.zero);

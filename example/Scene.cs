@@ -22,7 +22,7 @@ namespace Example
         public static readonly Vector3 CamPos = new Vector3(0, 1.5f, 0), BallPos = new Vector3(0, 1.3f, 1);
         public static readonly Vector3 TopPoint = new Vector3(0, 1.7f, 1.5f);
         public const float TableY = 0.75f, TargetY = 0.85f, CupZ = 2;
-        public static readonly float[] CupXs = { -0.375f, -0.125f, 0.125f, 0.375f };
+        public static readonly float[] CupXs = { -0.48f, -0.24f, 0, 0.24f, 0.48f };
 
         public static void Setup() => SceneManager.RegisterScene("game", Build);
 
@@ -79,12 +79,12 @@ namespace Example
             foreach (var x in CupXs)
             {
                 var t = Add<BearPawTarget>("pawTarget", targets, new Vector3(x, TargetY, CupZ));
-                t.gameObject.AddComponent<BoxCollider>().size = Vector3.one * 0.05f;
-                t.GetComponent<BoxCollider>().isTrigger = true;
+                var box = t.gameObject.AddComponent<BoxCollider>();
+                (box.size, box.isTrigger) = (Vector3.one * 0.05f, true);
                 cupTargets.Add(t);
             }
-            var borderL = Add<BearPawTarget>("pawBorderTarget_L", targets, new Vector3(-0.65f, TargetY, CupZ));
-            var borderR = Add<BearPawTarget>("pawBorderTarget_R", targets, new Vector3(0.65f, TargetY, CupZ));
+            var borderL = Add<BearPawTarget>("pawBorderTarget_L", targets, new Vector3(-0.62f, TargetY, CupZ));
+            var borderR = Add<BearPawTarget>("pawBorderTarget_R", targets, new Vector3(0.62f, TargetY, CupZ));
             borderL.isBorder = borderR.isBorder = true;
 
             Bear(cupTargets, borderL, borderR);
@@ -111,12 +111,13 @@ namespace Example
             var points = Go("bearPoints", null, Vector3.zero).transform;
             foreach (var (side, s) in new[] { ("R", 1f), ("L", -1f) })
             {
-                Go($"bearTableSidePos_{side}_Pt0", points, new Vector3(1.1f * s, 0.4f, 2.7f));
-                Go($"bearTableSidePos_{side}_Pt1", points, new Vector3(0.95f * s, TableY, 2.3f));
+                Go($"bearTableSidePos_{side}_Pt0", points, new Vector3(1.15f * s, 0.4f, 2.6f));
+                Go($"bearTableSidePos_{side}_Pt1", points, new Vector3(s, TableY, 2.1f));
                 Go($"bearHandIkTarget_{side}", points, new Vector3(0.5f * s, TargetY, 2.1f));
                 Go($"bearShoulderIkTarget_{side}", points, new Vector3(0.7f * s, 1.4f, 2.3f));
             }
 
+            // Behind the table; standing on a table side its body is beside the cups, in reach of a wide throw.
             var bear = Add<Bear>("Bear", null, new Vector3(0, 0, 2.9f));
             bear.tweenable = Add<BearTweenable>("bearTweenable", bear.transform, Vector3.zero);
             // The jump ends with the bear's body on the camera (its trigger), the preparation a step back.
@@ -133,7 +134,7 @@ namespace Example
                 Go(item.id, anim.transform, new Vector3(0, 1.9f, 0)).SetActive(false);
             foreach (var x in new[] { -0.5f, 0.5f })
             {
-                var arm = Box(x < 0 ? "armL" : "armR", anim.transform, new Vector3(x, 0.9f, -0.25f), Vector3.one * 0.15f, false);
+                var arm = Box(x < 0 ? "armL" : "armR", anim.transform, new Vector3(x, 0.9f, 0), Vector3.one * 0.15f, false);
                 arm.gameObject.SetActive(false);
                 bear.armColliders.Add(arm);
             }
@@ -142,7 +143,7 @@ namespace Example
             bear.emojiDisappointed = Add<ParticleSystem>("emojiDisappointed", anim.transform, new Vector3(0, 2, 0));
 
             bear.pawL = Paw("pawL", bear.transform, -1, cupTargets.GetRange(0, 3), borderL);
-            bear.pawR = Paw("pawR", bear.transform, 1, cupTargets.GetRange(1, 3), borderR);
+            bear.pawR = Paw("pawR", bear.transform, 1, cupTargets.GetRange(2, 3), borderR);
         }
 
         static BearPaw Paw(string name, Transform bear, float side, List<BearPawTarget> targets, BearPawTarget border)
@@ -159,8 +160,8 @@ namespace Example
         {
             m.iaps = new List<IapModel>
             {
-                new IapModel { id = "noads", bundleId = "com.example.beerpong.noads", priceUsd = 1.99f, noads = true },
-                new IapModel { id = "vip", bundleId = "com.example.beerpong.vip", priceUsd = 4.99f, noads = true, vip = true },
+                new IapModel { id = "noads", bundleId = "com.example.game.noads", priceUsd = 1.99f, noads = true },
+                new IapModel { id = "vip", bundleId = "com.example.game.vip", priceUsd = 4.99f, noads = true, vip = true },
             };
             m.rewardedAds = new List<RewardedAdModel> { new RewardedAdModel { id = "secondChance" }, new RewardedAdModel { id = "unlockShopItem" } };
         }
@@ -220,6 +221,7 @@ namespace Example
             var die = Ui<DieFx>("DieFx", canvas.transform);
             die.canvasGroup = Ui<CanvasGroup>("dieOverlay", die.transform);
             die.canvasGroup.gameObject.AddComponent<Image>().color = Color.black;
+            die.canvasGroup.gameObject.SetActive(false);
             die.ballsParticles = Add<ParticleSystem>("ballsParticles", die.transform, Vector3.zero);
             die.cupsParticles = Add<ParticleSystem>("cupsParticles", die.transform, Vector3.zero);
 
