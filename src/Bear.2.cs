@@ -392,6 +392,7 @@ namespace Game
         void StandOnTableSide_Exit()
         {
             tweenable.GoBackToIdle(TableSide,switchTableSideTweenTime);
+            DOTween.Kill(switchTableSideChangeIkTargetsDelayHandler);
             switchTableSideChangeIkTargetsDelayHandler = DOVirtual.DelayedCall(switchTableSideTweenTime / 2,
                 () =>
                 {
