@@ -12,7 +12,6 @@ namespace Firebase.Analytics
         Parameter(string name, object value) { text = name + "=" + Convert.ToString(value, CultureInfo.InvariantCulture); }
         public Parameter(string name, string value) : this(name, (object)value) { }
         public Parameter(string name, long value) : this(name, (object)value) { }
-        public Parameter(string name, double value) : this(name, (object)value) { }
 
         public override string ToString() => text;
     }

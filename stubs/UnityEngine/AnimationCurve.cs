@@ -1,23 +1,17 @@
 // Stand-in for Unity's AnimationCurve and Keyframe: linear between keys, clamped outside (JSON: {"keys":[{"time":0,"value":0},...]}).
 using System;
-using System.Linq;
 
 namespace UnityEngine
 {
     public struct Keyframe
     {
         public float time, value;
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     [Serializable]
     public class AnimationCurve
     {
         public Keyframe[] keys = new Keyframe[0];
-        public AnimationCurve() { }
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys.OrderBy(k => k.time).ToArray(); }
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) =>
-            new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
         public float Evaluate(float time)
         {
             if (keys == null || keys.Length == 0) return 0;

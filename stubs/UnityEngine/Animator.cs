@@ -39,9 +39,7 @@ namespace UnityEngine
             if (clip == null) Debug.LogWarning($"Animator.Play: no state {stateName} on {name}");
         }
         public void SetTrigger(string name) => Play(name);
-        public void SetFloat(string name, float value) => floats[name] = value;
         public void SetFloat(string name, float value, float dampTime, float deltaTime) => floats[name] = value;
-        public float GetFloat(string name) => floats.TryGetValue(name, out var v) ? v : 0;
 
         void OnEnable()
         {

@@ -6,7 +6,7 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        public float fieldOfView = 60, nearClipPlane = 0.3f, farClipPlane = 1000;
+        public float fieldOfView = 60;
         public static Camera main => Engine.comps.OfType<Camera>().FirstOrDefault(c => !c.destroyed && c.enabled && c.gameObject.activeInHierarchy && !c.gameObject.Asset);
         public float aspect => (float)Screen.width / Screen.height;
         float Tan => (float)Math.Tan(fieldOfView * Mathf.Deg2Rad / 2);

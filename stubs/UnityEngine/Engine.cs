@@ -99,10 +99,8 @@ namespace UnityEngine
         public static void RunFrame()
         {
             Input.BeginFrame();
-            Time.frameCount++;
             Time.unscaledDeltaTime = 1f / 60;
             float dt = Time.deltaTime = Time.unscaledDeltaTime * Time.timeScale;
-            Time.unscaledTime += Time.unscaledDeltaTime;
             Time.time += dt;
             Phase("Start", true);
             fixedAcc += dt;
@@ -143,20 +141,17 @@ namespace UnityEngine
             Physics.touching.Clear();
             Input.Clear();
             Time.timeScale = 1; Time.fixedDeltaTime = 0.02f;
-            Time.time = Time.unscaledTime = Time.deltaTime = Time.unscaledDeltaTime = 0;
-            Time.frameCount = 0;
+            Time.time = Time.deltaTime = Time.unscaledDeltaTime = 0;
             QuitRequested = false;
             Random.InitState(0);
             Resources.Forget();
             PlayerPrefs.Forget();
-            SceneManagement.SceneManager.current = null;
         }
     }
 
     public static class Time
     {
-        public static float deltaTime, unscaledDeltaTime, time, unscaledTime, timeScale = 1, fixedDeltaTime = 0.02f;
-        public static int frameCount;
+        public static float deltaTime, unscaledDeltaTime, time, timeScale = 1, fixedDeltaTime = 0.02f;
     }
 
     public static class Application
@@ -176,8 +171,6 @@ namespace UnityEngine
 
     public static class Debug
     {
-        public static void Log(object message) => Console.WriteLine(message);
-        public static void Log(object message, Object context) => Log(message);
         public static void LogWarning(object message) => Console.WriteLine("Warning: " + message);
         public static void LogError(object message) => Console.WriteLine("Error: " + message);
         public static void LogException(Exception e) =>
@@ -202,6 +195,5 @@ namespace UnityEngine
         {
             get { Vector3 v; do v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)); while (v.sqrMagnitude > 1 || v.sqrMagnitude < 1e-4f); return v.normalized; }
         }
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(value, 1 / 3.0);
     }
 }

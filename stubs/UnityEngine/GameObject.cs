@@ -12,7 +12,6 @@ namespace UnityEngine
         [NonSerialized] internal bool self = true, asset, ddol;
         public Transform transform { get; private set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -64,7 +63,6 @@ namespace UnityEngine
 
         public Component GetComponent(Type t) => components.FirstOrDefault(t.IsInstanceOfType);
         public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-        public Component[] GetComponents(Type t) => components.Where(t.IsInstanceOfType).ToArray();
         public T[] GetComponents<T>() => components.OfType<T>().ToArray();
         public Component[] GetComponentsInChildren(Type t, bool includeInactive = false)
         {
@@ -103,16 +101,13 @@ namespace UnityEngine
         [field: NonSerialized] public GameObject gameObject { get; internal set; }
         public Transform transform => gameObject.transform;
         public override string name { get => gameObject.name; set => gameObject.name = value; }
-        public Component GetComponent(Type t) => gameObject.GetComponent(t);
         public T GetComponent<T>() => gameObject.GetComponent<T>();
         public T[] GetComponents<T>() => gameObject.GetComponents<T>();
-        public Component[] GetComponentsInChildren(Type t, bool includeInactive = false) => gameObject.GetComponentsInChildren(t, includeInactive);
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => gameObject.GetComponentsInChildren<T>(includeInactive);
         public Component GetComponentInChildren(Type t, bool includeInactive = false) => gameObject.GetComponentInChildren(t, includeInactive);
         public T GetComponentInChildren<T>(bool includeInactive = false) => gameObject.GetComponentInChildren<T>(includeInactive);
         public Component GetComponentInParent(Type t, bool includeInactive = false) => gameObject.GetComponentInParent(t, includeInactive);
         public T GetComponentInParent<T>(bool includeInactive = false) => gameObject.GetComponentInParent<T>(includeInactive);
-        public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
     }
 
     public class Behaviour : Component
@@ -124,7 +119,6 @@ namespace UnityEngine
             get => m_Enabled;
             set { if (m_Enabled == value) return; m_Enabled = value; if (!awoken) return; if (Engine.building == 0) Sync(); else Engine.built.Add(gameObject); }
         }
-        public bool isActiveAndEnabled => m_Enabled && gameObject.activeInHierarchy;
 
         internal void Sync()
         {

@@ -22,7 +22,6 @@ namespace UnityEngine
         public static bool GetMouseButton(int button) => button == 0 && held;
         public static bool GetMouseButtonDown(int button) => button == 0 && down;
         public static bool GetMouseButtonUp(int button) => button == 0 && up;
-        public static bool GetKey(KeyCode k) => pressed.Contains(k);
         public static bool GetKeyDown(KeyCode k) => pressed.Contains(k);
         public static bool GetKeyUp(KeyCode k) => released.Contains(k);
 

@@ -20,11 +20,9 @@ namespace UnityEngine
         public static implicit operator bool(Object o) => !Dead(o);
         public override bool Equals(object o) => ReferenceEquals(this, o);
         public override int GetHashCode() => id;
-        public int GetInstanceID() => id;
         public override string ToString() => destroyed ? "null" : $"{name} ({GetType().FullName})";
 
         public static void Destroy(Object o) { if (!Dead(o)) Engine.toDestroy.Add(o); }
-        public static void DestroyImmediate(Object o) => Engine.Kill(o);
         public static void DontDestroyOnLoad(Object o)
         {
             var g = o as GameObject ?? (o as Component)?.gameObject;

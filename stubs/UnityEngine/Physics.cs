@@ -5,32 +5,27 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public class PhysicMaterial : Object
     {
-        public PhysicMaterial() { name = ""; }
         public PhysicMaterial(string name) { this.name = name; }
     }
 
     public class Collision
     {
         public Collider collider;
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     public class Rigidbody : Component
     {
-        public bool isKinematic, useGravity = true;
+        public bool isKinematic;
         public Vector3 velocity, angularVelocity;
         public float mass = 1;
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (isKinematic) return;
-            velocity += mode == ForceMode.Force ? force / mass * Time.fixedDeltaTime : mode == ForceMode.Impulse ? force / mass
-                : mode == ForceMode.Acceleration ? force * Time.fixedDeltaTime : force;
+            velocity += mode == ForceMode.Force ? force / mass * Time.fixedDeltaTime : force / mass;
         }
     }
 
@@ -38,7 +33,6 @@ namespace UnityEngine
     {
         public bool enabled = true, isTrigger;
         public PhysicMaterial material;
-        public PhysicMaterial sharedMaterial { get => material; set => material = value; }
         public Rigidbody attachedRigidbody => GetComponentInParent<Rigidbody>(true);
         public Bounds bounds => new Bounds(transform.TransformPoint(Center), Half(transform.lossyScale) * 2);
         internal virtual Vector3 Center => Vector3.zero;
@@ -48,9 +42,7 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center;
         public float radius = 0.5f;
-        internal override Vector3 Center => center;
         internal override Vector3 Half(Vector3 s) { var a = Abs(s); return Vector3.one * radius * Math.Max(a.x, Math.Max(a.y, a.z)); }
     }
 
@@ -65,15 +57,11 @@ namespace UnityEngine
     {
         public Vector3 center;
         public float radius = 0.5f, height = 2;
-        public int direction = 1;
         internal override Vector3 Center => center;
-        internal override Vector3 Half(Vector3 s) { var h = Vector3.one * radius; h[direction] = Math.Max(height / 2, radius); return Abs(Vector3.Scale(h, s)); }
+        internal override Vector3 Half(Vector3 s) { var h = Vector3.one * radius; h.y = Math.Max(height / 2, radius); return Abs(Vector3.Scale(h, s)); }
     }
 
-    public class MeshCollider : Collider
-    {
-        public bool convex;
-    }
+    public class MeshCollider : Collider { }
 
     public static class Physics
     {

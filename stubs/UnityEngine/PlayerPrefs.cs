@@ -27,11 +27,8 @@ namespace UnityEngine
         internal static void Forget() => from = null;
         public static bool HasKey(string key) => D.ContainsKey(key);
         public static void DeleteKey(string key) => D.Remove(key);
-        public static void DeleteAll() => D.Clear();
         public static int GetInt(string key, int defaultValue = 0) => D.TryGetValue(key, out var v) && v is long l ? (int)l : defaultValue;
         public static void SetInt(string key, int value) => D[key] = (long)value;
-        public static float GetFloat(string key, float defaultValue = 0) => D.TryGetValue(key, out var v) && (v is double || v is long) ? System.Convert.ToSingle(v) : defaultValue;
-        public static void SetFloat(string key, float value) => D[key] = (double)value;
         public static string GetString(string key, string defaultValue = "") => D.TryGetValue(key, out var v) && v is string s ? s : defaultValue;
         public static void SetString(string key, string value) => D[key] = value;
         public static void Save()

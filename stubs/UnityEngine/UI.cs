@@ -14,8 +14,6 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<UnityAction> calls = new List<UnityAction>();
         public void AddListener(UnityAction call) => calls.Add(call);
-        public void RemoveListener(UnityAction call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke() { foreach (var c in calls.ToArray()) c(); }
     }
 
@@ -23,23 +21,17 @@ namespace UnityEngine.Events
     {
         [NonSerialized] readonly List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
         public void AddListener(UnityAction<T0> call) => calls.Add(call);
-        public void RemoveListener(UnityAction<T0> call) => calls.Remove(call);
-        public void RemoveAllListeners() => calls.Clear();
         public void Invoke(T0 arg0) { foreach (var c in calls.ToArray()) c(arg0); }
     }
 }
 
 namespace UnityEngine
 {
-    public class Canvas : Behaviour
-    {
-        public float scaleFactor = 1;
-    }
+    public class Canvas : Behaviour { }
 
     public class CanvasGroup : Behaviour
     {
         public float alpha = 1;
-        public bool interactable = true, blocksRaycasts = true;
     }
 }
 
@@ -48,25 +40,13 @@ namespace UnityEngine.UI
     public class Graphic : MonoBehaviour
     {
         public Color color = Color.white;
-        public RectTransform rectTransform => transform as RectTransform;
     }
 
-    public class MaskableGraphic : Graphic { }
-
-    public class Image : MaskableGraphic
-    {
-        public Sprite sprite;
-    }
+    public class Image : Graphic { }
 
     public class Selectable : MonoBehaviour
     {
         public bool interactable = true;
-        public bool IsInteractable() => interactable && GetComponentsInParentGroups().All(g => g.interactable);
-        internal IEnumerable<CanvasGroup> GetComponentsInParentGroups()
-        {
-            for (var t = transform; t != null; t = t.parent)
-                foreach (var g in t.GetComponents<CanvasGroup>()) if (g.enabled) yield return g;
-        }
     }
 
     public class Button : Selectable
@@ -96,8 +76,8 @@ namespace UnityEngine.EventSystems
         public static bool Click(string nameOrPath)
         {
             if (current == null) return false;
-            var target = FindObjectsOfType<Selectable>().FirstOrDefault(s => (s is Button || s is Toggle) && s.enabled && s.IsInteractable()
-                && s.GetComponentsInParentGroups().All(g => g.blocksRaycasts) && (s.name == nameOrPath || Path(s.transform) == nameOrPath || Path(s.transform).EndsWith("/" + nameOrPath)));
+            var target = FindObjectsOfType<Selectable>().FirstOrDefault(s => (s is Button || s is Toggle) && s.enabled && s.interactable
+                && (s.name == nameOrPath || Path(s.transform) == nameOrPath || Path(s.transform).EndsWith("/" + nameOrPath)));
             if (target == null) return false;
             try
             {
