@@ -47,14 +47,10 @@ namespace Example
                     case "screen": PrintScreen(); break;
                     case "quit": Application.Quit(); break;
                     case "": break;
-                    default:
-                        if (!cmd.StartsWith("#"))
-                            Console.WriteLine($"unknown command: {line} (press X Y, move X Y, release, click NAME, key NAME, wait SECONDS, screen, quit)");
-                        break;
+                    default: Console.WriteLine($"unknown command: {line} (press X Y, move X Y, release, click NAME, key NAME, wait SECONDS, screen, quit)"); break;
                 }
             }
-            catch (FormatException) { Console.WriteLine($"bad arguments: {line}"); }
-            catch (ArgumentException) { Console.WriteLine($"bad arguments: {line}"); }
+            catch (Exception e) when (e is FormatException or ArgumentException) { Console.WriteLine($"bad arguments: {line}"); }
             for (var i = 0; i < frames && !Engine.QuitRequested; i++)
                 Engine.RunFrame();
             return !Engine.QuitRequested;
@@ -68,14 +64,14 @@ namespace Example
         }
 
         // The active texts, buttons and toggles; while playing, where the cups, paws, pickups and the ball in hand are.
-        public static void PrintScreen()
+        static void PrintScreen()
         {
             var texts = UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>();
             foreach (var t in texts)
-                Console.WriteLine($"text {(texts.Count(o => o.name == t.name) > 1 ? t.transform.parent.name + "/" : "")}{t.name}: {t.text}");
+                Console.WriteLine($"text {Label(t, texts)}: {t.text}");
             var buttons = UnityEngine.Object.FindObjectsOfType<Button>();
             foreach (var b in buttons.Where(b => b.interactable))
-                Console.WriteLine($"button {(buttons.Count(o => o.name == b.name) > 1 ? b.transform.parent.name + "/" : "")}{b.name}");
+                Console.WriteLine($"button {Label(b, buttons)}");
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Toggle>())
                 Console.WriteLine($"toggle {t.name}: {(t.isOn ? "on" : "off")}");
             var cam = Camera.main;
@@ -89,6 +85,9 @@ namespace Example
             var ball = UnityEngine.Object.FindObjectOfType<BallsHolder>()?.ball;
             if (ball) Console.WriteLine($"ball at {Pixels(cam, ball.tweenable.position)}");
         }
+
+        // The name, after its parent's where the name repeats (as click takes it).
+        static string Label(Component c, Component[] all) => (all.Count(o => o.name == c.name) > 1 ? c.transform.parent.name + "/" : "") + c.name;
 
         static string Pixels(Camera cam, Vector3 world)
         {

@@ -11,15 +11,14 @@ namespace Example
     {
         static List<Object> BuildAssets()
         {
-            Material cup = Mat("cup", new Color(0.9f, 0.1f, 0.1f)), water = Mat("sobering cup water", new Color(0.2f, 0.5f, 1f)),
-                pickup = Mat("collectable", Color.yellow);
+            Material cup = Mat("cup", new Color(0.9f, 0.1f, 0.1f)), water = Mat("sobering cup water", new Color(0.2f, 0.5f, 1f));
             return new List<Object>
             {
-                cup, water, pickup, Mat("cup flash", Color.white), new PhysicMaterial("ball default"), new PhysicMaterial("ball close to cup"),
+                cup, water, Mat("cup flash", Color.white), new PhysicMaterial("ball default"), new PhysicMaterial("ball close to cup"),
                 Asset(BallPrefab()), Asset(CupPrefab("common cup", cup, false)), Asset(CupPrefab("sobering cup", water, true)),
                 Asset(ScoredFxPrefab()), Asset(FloatingTextPrefab("cup CollectFloatingText", "cupScoredText")),
                 Asset(FloatingTextPrefab("currency CollectFloatingText", "currencyCollectedText")),
-                Asset(CollectablePrefab("collectable ball", pickup, true)), Asset(CollectablePrefab("collectable currency", pickup, false)),
+                Asset(CollectablePrefab("collectable ball", true)), Asset(CollectablePrefab("collectable currency", false)),
             };
         }
 
@@ -35,13 +34,13 @@ namespace Example
         static Ball BallPrefab()
         {
             var ball = Add<Ball>("ball", null, Vector3.zero);
-            ball.rb = Rb(ball);
+            ball.rb = ball.gameObject.AddComponent<Rigidbody>();
             ball.tweenable = Go("tweenable", ball.transform, Vector3.zero).transform;
             ball.inner = Go("inner", ball.tweenable, Vector3.zero).transform;
             // Both the same size: a contact that stops the path (trigger) is also the collision that tells paw and bear.
-            ball.mainCollider = Sphere("mainCollider", ball.inner, 0.025f, false);
-            ball.externalTrigger = Sphere("externalTrigger", ball.inner, 0.025f, true);
-            ball.countText = Text("countText", ball.inner, "", new Vector3(0, 0.05f, 0));
+            ball.mainCollider = Sphere("mainCollider", ball.inner, Vector3.zero, 0.025f, false);
+            ball.externalTrigger = Sphere("externalTrigger", ball.inner, Vector3.zero, 0.025f, true);
+            ball.countText = Text("countText", ball.inner, "");
             ball.tweenTopPoint = Go("tweenTopPoint", ball.transform, TopPoint - BallPos).transform;
             ball.tweenEndPoint = Go("tweenEndPoint", ball.transform, new Vector3(0, TargetY, CupZ) - BallPos).transform;
             return ball;
@@ -52,10 +51,9 @@ namespace Example
         {
             var cup = Add<Cup>(name, null, Vector3.zero);
             cup.isSobering = sobering;
-            cup.rb = Rb(cup);
+            cup.rb = cup.gameObject.AddComponent<Rigidbody>();
             cup.capsuleCollider = cup.gameObject.AddComponent<CapsuleCollider>();
             (cup.capsuleCollider.radius, cup.capsuleCollider.height, cup.capsuleCollider.center) = (0.05f, 0.12f, new Vector3(0, 0.06f, 0));
-            cup.capsuleCollider.enabled = false;
             cup.gameObject.AddComponent<MeshRenderer>().sharedMaterial = mat;
             cup.spawnAnim = cup.gameObject.AddComponent<DOTweenAnimation>();
             cup.spawnAnim.duration = 0.3f;
@@ -70,7 +68,6 @@ namespace Example
         {
             var fx = Add<CupScoredFx>("cup scored fx", null, Vector3.zero);
             Anim(fx.gameObject, true, Clip("Scored", 0.6f, (0.6f, "OnAnimComplete")));
-            fx.gameObject.AddComponent<ParticleSystem>();
             return fx;
         }
 
@@ -82,15 +79,13 @@ namespace Example
             return t;
         }
 
-        static Collectable CollectablePrefab(string name, Material mat, bool ball)
+        static Collectable CollectablePrefab(string name, bool ball)
         {
             // Beside its cup, halfway to the next one: a throw between the two takes it (the ball stops there).
-            var c = Add<Collectable>(name, null, new Vector3(0.12f, 0, 0));
-            (c.isBall, c.isCurrency, c.value) = (ball, !ball, ball ? 1 : 10);
-            c.collider = c.gameObject.AddComponent<SphereCollider>();
-            ((SphereCollider)c.collider).radius = 0.04f;
-            c.collider.isTrigger = true;
-            c.gameObject.AddComponent<MeshRenderer>().sharedMaterial = mat;
+            var col = Sphere(name, null, new Vector3(0.12f, 0, 0), 0.04f, true);
+            var c = col.gameObject.AddComponent<Collectable>();
+            (c.collider, c.isBall, c.isCurrency, c.value) = (col, ball, !ball, ball ? 1 : 10);
+            c.gameObject.AddComponent<MeshRenderer>();
             c.collectPs = Add<ParticleSystem>("collectPs", c.transform, Vector3.zero);
             c.idlePs = Add<ParticleSystem>("idlePs", c.transform, Vector3.zero);
             return c;

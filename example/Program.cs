@@ -7,7 +7,6 @@ namespace Example
     {
         public static void Main()
         {
-            Game.Setup();
             Game.Load();
             Host.Run(Console.In);
         }

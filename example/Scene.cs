@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using Coffee.UIExtensions;
 using Game;
 using Lanvinor;
@@ -24,19 +25,17 @@ namespace Example
         public const float TableY = 0.75f, TargetY = 0.85f, CupZ = 2;
         public static readonly float[] CupXs = { -0.48f, -0.24f, 0, 0.24f, 0.48f };
 
-        public static void Setup() => SceneManager.RegisterScene("game", Build);
-
-        // Loads the scene and runs its first frame (the core starts: save loaded, main menu shown).
+        // Registers and loads the scene and runs its first frame (the core starts: save loaded, main menu shown).
         public static void Load()
         {
+            SceneManager.RegisterScene("game", Build);
             SceneManager.LoadScene("game");
             Engine.RunFrame();
         }
 
         static void Build()
         {
-            A.I.assets.Clear();
-            A.I.assets.AddRange(BuildAssets());
+            A.I.assets = BuildAssets();
 
             var managers = Go("Managers", null, Vector3.zero).transform;
             Add<C>("C", managers, Vector3.zero);
@@ -60,7 +59,7 @@ namespace Example
             balls.ballSpawnPos = Go("ballSpawnPos", balls.transform, new Vector3(0, -0.4f, -0.3f)).transform;
 
             var table = Add<Table>("Table", null, new Vector3(0, TableY - 0.05f, 2.1f));
-            table.rb = Rb(table);
+            table.rb = table.gameObject.AddComponent<Rigidbody>();
             table.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.4f, 0.1f, 1);
             Add<Floor>("Floor", null, new Vector3(0, -0.05f, 2)).gameObject.AddComponent<BoxCollider>().size = new Vector3(20, 0.1f, 20);
 
@@ -75,14 +74,7 @@ namespace Example
 
             // Paw targets over each cup slot (first, so CollectablesSpawner's indexes 1..3 are cups), then the borders.
             var targets = Go("pawTargets", null, Vector3.zero).transform;
-            var cupTargets = new List<BearPawTarget>();
-            foreach (var x in CupXs)
-            {
-                var t = Add<BearPawTarget>("pawTarget", targets, new Vector3(x, TargetY, CupZ));
-                var box = t.gameObject.AddComponent<BoxCollider>();
-                (box.size, box.isTrigger) = (Vector3.one * 0.05f, true);
-                cupTargets.Add(t);
-            }
+            var cupTargets = CupXs.Select(x => Box("pawTarget", targets, new Vector3(x, TargetY, CupZ), Vector3.one * 0.05f, true).gameObject.AddComponent<BearPawTarget>()).ToList();
             var borderL = Add<BearPawTarget>("pawBorderTarget_L", targets, new Vector3(-0.62f, TargetY, CupZ));
             var borderR = Add<BearPawTarget>("pawBorderTarget_R", targets, new Vector3(0.62f, TargetY, CupZ));
             borderL.isBorder = borderR.isBorder = true;
@@ -148,11 +140,10 @@ namespace Example
 
         static BearPaw Paw(string name, Transform bear, float side, List<BearPawTarget> targets, BearPawTarget border)
         {
-            var paw = Add<BearPaw>(name, bear, new Vector3(0.35f * side, 1, -0.4f));
-            paw.collider = paw.gameObject.AddComponent<BoxCollider>();
-            ((BoxCollider)paw.collider).size = new Vector3(0.35f, 0.3f, 0.35f);
-            paw.collider.enabled = false;
-            (paw.cupsTargets, paw.borderTarget) = (targets, border);
+            var box = Box(name, bear, new Vector3(0.35f * side, 1, -0.4f), new Vector3(0.35f, 0.3f, 0.35f), false);
+            box.enabled = false;
+            var paw = box.gameObject.AddComponent<BearPaw>();
+            (paw.collider, paw.cupsTargets, paw.borderTarget) = (box, targets, border);
             return paw;
         }
 
@@ -160,8 +151,8 @@ namespace Example
         {
             m.iaps = new List<IapModel>
             {
-                new IapModel { id = "noads", bundleId = "com.example.game.noads", priceUsd = 1.99f, noads = true },
-                new IapModel { id = "vip", bundleId = "com.example.game.vip", priceUsd = 4.99f, noads = true, vip = true },
+                new IapModel { id = "noads", bundleId = "com.example.game.noads", priceUsd = 1.99f },
+                new IapModel { id = "vip", bundleId = "com.example.game.vip", priceUsd = 4.99f },
             };
             m.rewardedAds = new List<RewardedAdModel> { new RewardedAdModel { id = "secondChance" }, new RewardedAdModel { id = "unlockShopItem" } };
         }
@@ -220,7 +211,6 @@ namespace Example
 
             var die = Ui<DieFx>("DieFx", canvas.transform);
             die.canvasGroup = Ui<CanvasGroup>("dieOverlay", die.transform);
-            die.canvasGroup.gameObject.AddComponent<Image>().color = Color.black;
             die.canvasGroup.gameObject.SetActive(false);
             die.ballsParticles = Add<ParticleSystem>("ballsParticles", die.transform, Vector3.zero);
             die.cupsParticles = Add<ParticleSystem>("cupsParticles", die.transform, Vector3.zero);
@@ -259,26 +249,18 @@ namespace Example
             return go.GetComponent<T>() ?? go.AddComponent<T>();
         }
 
-        static TextMeshProUGUI Text(string name, Transform parent, string text, Vector3 pos = default)
+        static TextMeshProUGUI Text(string name, Transform parent, string text)
         {
             var t = Ui<TextMeshProUGUI>(name, parent);
-            (t.text, t.transform.localPosition) = (text, pos);
+            t.text = text;
             return t;
         }
 
         static Button Btn(string name, Transform parent)
         {
             var b = Ui<Button>(name, parent);
-            b.gameObject.AddComponent<Image>();
             b.gameObject.AddComponent<BtnClickSfxPlayer>();
             return b;
-        }
-
-        static Rigidbody Rb(Component c)
-        {
-            var rb = c.gameObject.AddComponent<Rigidbody>();
-            rb.isKinematic = true;
-            return rb;
         }
 
         static BoxCollider Box(string name, Transform parent, Vector3 pos, Vector3 size, bool trigger)
@@ -288,9 +270,9 @@ namespace Example
             return b;
         }
 
-        static SphereCollider Sphere(string name, Transform parent, float radius, bool trigger)
+        static SphereCollider Sphere(string name, Transform parent, Vector3 pos, float radius, bool trigger)
         {
-            var s = Add<SphereCollider>(name, parent, Vector3.zero);
+            var s = Add<SphereCollider>(name, parent, pos);
             (s.radius, s.isTrigger) = (radius, trigger);
             return s;
         }
@@ -298,7 +280,7 @@ namespace Example
         static Animator Anim(GameObject go, bool enabled, params AnimationClip[] clips)
         {
             var a = go.AddComponent<Animator>();
-            a.runtimeAnimatorController = new RuntimeAnimatorController { name = go.name, animationClips = clips };
+            a.runtimeAnimatorController = new RuntimeAnimatorController { animationClips = clips };
             a.enabled = enabled;
             return a;
         }

@@ -42,8 +42,6 @@ namespace Game
             }
         }
 
-        public void Show() => C.I.screenM.GoTo(ScreenID.ShopPopup);
-
         public void Close()
         {
             if (IsShown)

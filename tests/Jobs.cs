@@ -142,7 +142,7 @@ namespace Tests
         [Fact]
         public void Bear_CoversCups_ABallFreesAPaw_ThenUncovers()
         {
-            NewGame(seed: 1);
+            NewGame();
             var l = P.I.levels[0];
             (l.bearCoverCupWithFirstPawChance, l.bearPawPatrolChance, l.bearCoverCupWithSecondPawChance, l.bearUncoverCupChance) = (1, 0, 1, 1);
             StartRun();
@@ -375,17 +375,21 @@ namespace Tests
             Assert.True(Engine.QuitRequested);
         }
 
-        [Theory]
-        [InlineData("Rate", "rateAgree"), InlineData("Later", "ratePostpone"), InlineData("No", "rateRefuse"), InlineData("Feedback", "rateEmailFeedback")]
-        public void AchievementsLeaderboardAndRateDialog(string answer, string analytics)
+        [Fact]
+        public void AchievementsLeaderboardAndRateDialog()
         {
             NewGame();
-            Do("click achBtn", "click leaderboardBtn", "click rateBtn");
+            Do("click achBtn", "click leaderboardBtn");
             Assert.Contains("game services achievements shown", Output);
             Assert.Contains("game services leaderboard shown", Output);
-            Assert.Contains("[Rate] [Later] [No] [Feedback]", Output);
-            Do("click " + answer);
-            Assert.Contains("analytics " + analytics, Output);
+            foreach (var (answer, analytics) in new[] { ("Rate", "rateAgree"), ("Later", "ratePostpone"), ("No", "rateRefuse"), ("Feedback", "rateEmailFeedback") })
+            {
+                Clear();
+                Do("click rateBtn");
+                Assert.Contains("[Rate] [Later] [No] [Feedback]", Output);
+                Do("click " + answer);
+                Assert.Contains("analytics " + analytics, Output);
+            }
         }
 
         [Fact]
@@ -409,8 +413,7 @@ namespace Tests
             Assert.Contains("analytics updatePlayerData reason=toggle music location=SettingsPopup value=0", Output);
             Assert.Equal(0.2f, Saved.GetAchById("level5").Progress01, 3);
             Saved.currency.Value = 500;
-            Engine.Reset(); // no quit: nothing written
-            NewGame(false, Dir);
+            NewGame(false, Dir); // no quit: nothing written
             Assert.Equal(10, Saved.currency.Value);
         }
 

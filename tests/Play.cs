@@ -19,12 +19,12 @@ namespace Tests
         public static string Output => output.ToString();
 
         // Resets the engine and builds the scene; calm = no bear covering, no collectables unless a test asks.
-        public static void NewGame(bool consented = true, string dir = null, int seed = 1)
+        public static void NewGame(bool consented = true, string dir = null)
         {
             Engine.Reset();
             Application.persistentDataPath = Dir = dir ?? Directory.CreateTempSubdirectory("game").FullName;
             if (consented) PlayerPrefs.SetInt("GDPRconscentAccepted", 1);
-            UnityEngine.Random.InitState(seed);
+            UnityEngine.Random.InitState(1);
             Console.SetOut(output = new StringWriter());
             foreach (var l in P.I.levels)
             {
@@ -32,7 +32,6 @@ namespace Tests
                 l.ballSpawnChancesPerLvl = l.ballSpawnChancesPerLvl.Select(_ => 0f).ToList();
             }
             P.I.currencySpawnChance = 0;
-            Example.Game.Setup();
             Example.Game.Load();
             foreach (var iap in Find<PlatformServicesManager>().iaps)
                 Billing.MarkPaidForTest(iap.bundleId, false);

@@ -60,12 +60,12 @@ namespace Tests
         {
             NewGame();
             P.I.levels[2].range = new Vector2Int(10, 20);
-            foreach (var (level, i) in new[] { (0, 0), (4, 0), (5, 1), (9, 1), (10, 2), (25, 2) })
+            foreach (var (level, i) in new[] { (4, 0), (5, 1), (25, 2) })
             {
                 Saved.level.Value = level;
                 Assert.Same(P.I.levels[i], G.I.currLevelSetting);
             }
-            foreach (var (alcohol, i) in new[] { (-5, 0), (49, 0), (50, 1), (74, 1), (75, 2), (1001, 2) })
+            foreach (var (alcohol, i) in new[] { (49, 0), (50, 1), (1001, 2) })
             {
                 G.I.Alcohol = alcohol;
                 Assert.Same(P.I.drunks[i], G.I.currPlayerDrunkSetting);

@@ -10,11 +10,7 @@ namespace Lanvinor
     {
         public List<Object> assets = new List<Object>();
 
-        public T Get<T>(string name) where T : Object => Find<T>(name);
-
-        public T Get<T>() where T : Object => Find<T>(null);
-
-        T Find<T>(string name) where T : Object
+        public T Get<T>(string name = null) where T : Object
         {
             foreach (var asset in assets)
             {

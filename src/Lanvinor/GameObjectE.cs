@@ -38,7 +38,7 @@ namespace Lanvinor
         /// <summary>
         /// The T on this GameObject, else on one below it.
         /// </summary>
-        public static T Get<T>(this Component c) where T : Component => c.GetComponent<T>() ?? c.GetComponentInChildren<T>(true);
+        public static T Get<T>(this Component c) where T : Component => c.GetComponentInChildren<T>(true);
 
         public static List<Transform> FindDeepChildrenStartsWith(this Transform t, string prefix, bool includeInactive)
         {

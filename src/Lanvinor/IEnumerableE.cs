@@ -8,11 +8,7 @@ namespace Lanvinor
         /// <summary>
         /// A random element, or the default when there is none.
         /// </summary>
-        public static T Random<T>(this IEnumerable<T> source)
-        {
-            var list = source as IList<T> ?? source.ToList();
-            return list.Count == 0 ? default : list[UnityEngine.Random.Range(0, list.Count)];
-        }
+        public static T Random<T>(this IList<T> list) => list.Count == 0 ? default : list[UnityEngine.Random.Range(0, list.Count)];
 
         public static bool IsEmpty<T>(this IEnumerable<T> source) => !source.Any();
 

@@ -11,7 +11,7 @@ namespace Lanvinor
         {
         }
 
-        protected virtual void Update()
+        void Update()
         {
             if (Initialized)
                 ManagerUpdate();

@@ -15,8 +15,6 @@ namespace Lanvinor
         public List<TIap> iaps = new List<TIap>();
         public List<TAd> rewardedAds = new List<TAd>();
         public List<TIap> ownedIaps = new List<TIap>();
-        public string rateTitle = "Enjoying the game?";
-        public string rateMessage = "Please rate it in the store";
         bool adsRemoved;
 
         public TIap GetIapPresetById(string id) => iaps.Find(i => i.id == id);
@@ -89,7 +87,7 @@ namespace Lanvinor
 
         public void RequestAppStoreRate()
         {
-            NativeDialogs.ShowRateApp(rateTitle, rateMessage, answer => this.AddEvent(answer switch
+            NativeDialogs.ShowRateApp("Enjoying the game?", "Please rate it in the store", answer => this.AddEvent(answer switch
             {
                 RateAppAnswer.Rate => (object)new AppStoreRateAgreeEvent(),
                 RateAppAnswer.Later => new AppStoreRatePostponeEvent(),

@@ -19,15 +19,10 @@ namespace Lanvinor
             this.AddEvent(new SaveAppliedEvent());
         }
 
-        public void Write()
+        void OnApplicationQuit()
         {
             PlayerPrefs.SetString(Key, JsonUtility.ToJson(save));
             PlayerPrefs.Save();
-        }
-
-        protected virtual void OnApplicationQuit()
-        {
-            Write();
         }
     }
 }
