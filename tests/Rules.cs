@@ -194,6 +194,7 @@ namespace Tests
             Assert.Equal(ScreenID.MainMenu, sm.Current);
             Do("click shopBtn", "click startBtn");
             Assert.Equal(ScreenID.Gameplay, sm.Current);
+            Assert.Contains("GoTo Gameplay from MainMenu", Output); // the full screen left, not the shop over it
             Assert.True(sm.IsShown(ScreenID.MainMenu)); // until the fade hides it
             Wait(.5f);
             Assert.True(sm.IsShown(ScreenID.Gameplay));

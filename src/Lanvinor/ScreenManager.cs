@@ -16,7 +16,8 @@ namespace Lanvinor
 
     /// <summary>
     /// Shows the scene object named after a screen. A screen whose name ends in "Popup" opens over the
-    /// current one; any other replaces every shown screen halfway through the fade.
+    /// current one; any other replaces every shown screen halfway through the fade, and its events name as
+    /// `from` the full screen that the fade leaves (not a popup over it).
     /// </summary>
     public class ScreenManager<TM, TScreenID> : LanvinorManager<TM> where TM : SerializedMonoBehaviour where TScreenID : ScreenID
     {
@@ -43,7 +44,7 @@ namespace Lanvinor
 
         public void GoTo(string to, bool withInstantTransition = false)
         {
-            var from = Current;
+            var from = to.EndsWith("Popup") ? Current : shown.FirstOrDefault(s => !s.EndsWith("Popup")) ?? ScreenID.None;
             Log.Verbose($"ScreenManager GoTo {to} from {from}");
             Current = to;
             this.AddEvent(new ScreenTransitionStartEvent { from = from, to = to });
