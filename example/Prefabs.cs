@@ -34,8 +34,8 @@ namespace Example
         static Ball BallPrefab()
         {
             var ball = Add<Ball>("ball", null, Vector3.zero);
-            ball.rb = ball.gameObject.AddComponent<Rigidbody>();
             ball.tweenable = Go("tweenable", ball.transform, Vector3.zero).transform;
+            ball.rb = ball.tweenable.gameObject.AddComponent<Rigidbody>(); // the path hands over to it; _Reset puts it back
             ball.inner = Go("inner", ball.tweenable, Vector3.zero).transform;
             // Both the same size: a contact that stops the path (trigger) is also the collision that tells paw and bear.
             ball.mainCollider = Sphere("mainCollider", ball.inner, Vector3.zero, 0.025f, false);
@@ -52,6 +52,7 @@ namespace Example
             var cup = Add<Cup>(name, null, Vector3.zero);
             cup.isSobering = sobering;
             cup.rb = cup.gameObject.AddComponent<Rigidbody>();
+            cup.rb.isKinematic = true;
             cup.capsuleCollider = cup.gameObject.AddComponent<CapsuleCollider>();
             (cup.capsuleCollider.radius, cup.capsuleCollider.height, cup.capsuleCollider.center) = (0.05f, 0.12f, new Vector3(0, 0.06f, 0));
             cup.gameObject.AddComponent<MeshRenderer>().sharedMaterial = mat;

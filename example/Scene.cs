@@ -60,6 +60,7 @@ namespace Example
 
             var table = Add<Table>("Table", null, new Vector3(0, TableY - 0.05f, 2.1f));
             table.rb = table.gameObject.AddComponent<Rigidbody>();
+            table.rb.isKinematic = true;
             table.gameObject.AddComponent<BoxCollider>().size = new Vector3(1.4f, 0.1f, 1);
             Add<Floor>("Floor", null, new Vector3(0, -0.05f, 2)).gameObject.AddComponent<BoxCollider>().size = new Vector3(20, 0.1f, 20);
 

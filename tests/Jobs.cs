@@ -74,7 +74,7 @@ namespace Tests
             Do("press 540 300", "move 540 310", "release", "wait 1");
             Assert.Same(first, holder.ball);
             Assert.DoesNotContain("ball throw", Output);
-            ThrowAt(0.12f); // between two cups
+            ThrowAt(0.12f, 0.5f); // between two cups, still in flight
             Assert.Contains("audio play ball throw", Output);
             Assert.True(first.thrown);
             Assert.NotSame(first, holder.ball);
@@ -145,6 +145,7 @@ namespace Tests
             NewGame();
             var l = P.I.levels[0];
             (l.bearCoverCupWithFirstPawChance, l.bearPawPatrolChance, l.bearCoverCupWithSecondPawChance, l.bearUncoverCupChance) = (1, 0, 1, 1);
+            P.I.ball.bounceInRandomDirForce = 0; // no bounce off the paw towards the cup: the stand-in has no collision response
             StartRun();
             var (bear, cups) = (Find<Bear>(), Cups);
             ThrowAt(cups[0]);
@@ -194,7 +195,7 @@ namespace Tests
             Assert.NotEqual(TableSide.None, bear.TableSide);
             Assert.Equal(80, Camera.main.fieldOfView, 1);
             Assert.True(bear.armColliders.All(c => c.gameObject.activeSelf));
-            ThrowAt(bear.animator.transform.position.x, 5); // the ball stays where it hit until its time is out
+            ThrowAt(bear.animator.transform.position.x, 5); // the ball falls off the bear
             Assert.Equal(1, bear.hitByBallCounter);
             Assert.Equal(Bear.AiState.StandOnTableSide, bear.State);
             ThrowAt(bear.animator.transform.position.x);

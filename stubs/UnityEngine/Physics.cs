@@ -1,4 +1,4 @@
-// Stand-in for Unity's physics: colliders as axis-aligned boxes, trigger/collision messages on overlap, Rigidbody that only keeps its values.
+// Stand-in for Unity's physics: colliders as axis-aligned boxes, trigger/collision messages on overlap, non-kinematic bodies fall under gravity (no collision response).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,6 +70,11 @@ namespace UnityEngine
 
         internal static void Step()
         {
+            foreach (var rb in Engine.comps.OfType<Rigidbody>().Where(r => !r.isKinematic && !r.destroyed && r.gameObject.activeInHierarchy && !r.gameObject.Asset).ToList())
+            {
+                rb.velocity += gravity * Time.fixedDeltaTime;
+                rb.transform.position += rb.velocity * Time.fixedDeltaTime;
+            }
             var cs = Engine.comps.OfType<Collider>().Where(c => c.enabled && !c.destroyed && c.gameObject.activeInHierarchy && !c.gameObject.Asset).ToList();
             var bs = cs.Select(c => c.bounds).ToList();
             var rbs = cs.Select(c => c.attachedRigidbody).ToList();
