@@ -2,7 +2,10 @@ using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Coffee.UIExtensions;
 using Game;
+using Sirenix.OdinInspector;
 using TMPro;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -42,18 +45,34 @@ namespace Example
                         if (!EventSystem.Click(arg) && !NativeDialogs.Click(arg))
                             Console.WriteLine($"no button {arg}");
                         break;
+                    case "call": Call(arg); break;
                     case "key": Input.PressKey(Enum.Parse<KeyCode>(arg, true)); frames = 2; break; // down, then up
                     case "wait": frames = Math.Max(1, (int)Math.Round(float.Parse(arg, CultureInfo.InvariantCulture) * 60)); break;
                     case "screen": PrintScreen(); break;
                     case "quit": Application.Quit(); break;
                     case "": break;
-                    default: Console.WriteLine($"unknown command: {line} (press X Y, move X Y, release, click NAME, key NAME, wait SECONDS, screen, quit)"); break;
+                    default: Console.WriteLine($"unknown command: {line} (press X Y, move X Y, release, click NAME, call OBJECT METHOD, key NAME, wait SECONDS, screen, quit)"); break;
                 }
             }
             catch (Exception e) when (e is FormatException or ArgumentException) { Console.WriteLine($"bad arguments: {line}"); }
             for (var i = 0; i < frames && !Engine.QuitRequested; i++)
                 Engine.RunFrame();
             return !Engine.QuitRequested;
+        }
+
+        // Does the inspector's part: runs the [Button] method of a component on the scene object of that name.
+        static void Call(string arg)
+        {
+            var words = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
+            if (words.Length != 2) throw new FormatException();
+            var go = Lanvinor.InjectAttribute.FindByName(words[0]);
+            var (owner, method) = go ? go.GetComponents<MonoBehaviour>()
+                .Select(c => (c, c.GetType().GetMethod(words[1], BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance)))
+                .FirstOrDefault(x => x.Item2?.IsDefined(typeof(ButtonAttribute), true) == true) : default;
+            if (method == null)
+                Console.WriteLine($"no button {arg}");
+            else
+                method.Invoke(owner, null);
         }
 
         static Vector2 Point(string arg)
@@ -63,7 +82,8 @@ namespace Example
             return new Vector2(xy[0], xy[1]);
         }
 
-        // The active texts, buttons and toggles; while playing, where the cups, paws, pickups and the ball in hand are.
+        // The active texts, buttons and toggles, the menu's shop notice and shine, the bear's state and hat; while playing,
+        // the camera's shake and blur and where the cups, paws, pickups and the ball in hand are.
         static void PrintScreen()
         {
             var texts = UnityEngine.Object.FindObjectsOfType<TextMeshProUGUI>();
@@ -74,8 +94,15 @@ namespace Example
                 Console.WriteLine($"button {Label(b, buttons)}");
             foreach (var t in UnityEngine.Object.FindObjectsOfType<Toggle>())
                 Console.WriteLine($"toggle {t.name}: {(t.isOn ? "on" : "off")}");
+            var menu = UnityEngine.Object.FindObjectOfType<MainMenuUi>();
+            if (menu && menu.shopNotificationIcon.gameObject.activeInHierarchy) Console.WriteLine($"image {menu.shopNotificationIcon.name}");
+            if (menu && menu.shopBtn.GetComponent<UIShiny>().play) Console.WriteLine($"shine {menu.shopBtn.name}");
+            var bear = UnityEngine.Object.FindObjectOfType<Bear>();
+            if (bear) Console.WriteLine($"bear {bear.animator.animator.StateName}, {bear.hats.FirstOrDefault(h => h.gameObject.activeSelf)?.name ?? "no hat"}");
             var cam = Camera.main;
             if (!cam || !C.I.screenM.IsShown(ScreenID.Gameplay)) return;
+            var camFx = UnityEngine.Object.FindObjectOfType<GameplayCameraController>();
+            Console.WriteLine($"camera shake {(camFx.shakeFx.IsShaking() ? camFx.shakeFx.distance : 0):0.##}, blur {camFx.blurFx.tr.Strength:0.##}");
             foreach (var cup in UnityEngine.Object.FindObjectsOfType<Cup>().Where(c => !c.scored && c.transform.localScale.x > 0).OrderBy(c => c.transform.position.x))
                 Console.WriteLine($"{(cup.isSobering ? "sobering cup" : "cup")} at {Pixels(cam, cup.transform.position + Vector3.up * (Game.TargetY - Game.TableY))}");
             foreach (var paw in UnityEngine.Object.FindObjectsOfType<BearPaw>().Where(p => p.HasSomeTarget))

@@ -453,9 +453,11 @@ namespace Tests
         }
 
         [Fact]
-        public void DebugPauseKey_StopsAndResumesTime()
+        public void Debug_PauseKeyStopsAndResumesTime_AddCurrencyButtonGives50()
         {
             NewGame();
+            Do("call DebugManager AddCurrency");
+            Assert.Equal(50, Saved.currency.Value);
             StartRun();
             Do("key P");
             Assert.Equal(0, Time.timeScale);
