@@ -98,7 +98,7 @@ namespace Example
             if (menu && menu.shopNotificationIcon.gameObject.activeInHierarchy) Console.WriteLine($"image {menu.shopNotificationIcon.name}");
             if (menu && menu.shopBtn.GetComponent<UIShiny>().play) Console.WriteLine($"shine {menu.shopBtn.name}");
             var bear = UnityEngine.Object.FindObjectOfType<Bear>();
-            if (bear) Console.WriteLine($"bear {bear.animator.animator.StateName}, {bear.hats.FirstOrDefault(h => h.gameObject.activeSelf)?.name ?? "no hat"}");
+            if (bear) Console.WriteLine($"bear {bear.State}, {bear.hats.FirstOrDefault(h => h.gameObject.activeSelf)?.name ?? "no hat"}");
             var cam = Camera.main;
             if (!cam || !C.I.screenM.IsShown(ScreenID.Gameplay)) return;
             var camFx = UnityEngine.Object.FindObjectOfType<GameplayCameraController>();

@@ -32,12 +32,8 @@ namespace UnityEngine
         [NonSerialized] float t = -1;
         [NonSerialized] Dictionary<string, float> floats = new Dictionary<string, float>();
 
-        // Stand-in only: the state last played, kept after its clip ends as Unity stays in the state.
-        public string StateName { get; private set; }
-
         public void Play(string stateName)
         {
-            StateName = stateName;
             clip = runtimeAnimatorController?.animationClips.FirstOrDefault(c => c.name == stateName);
             t = -1;
             if (clip == null) Debug.LogWarning($"Animator.Play: no state {stateName} on {name}");
