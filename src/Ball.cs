@@ -92,10 +92,13 @@ namespace Game
         }
 
         /// <summary>
-        /// Entering the outer trigger ends the scripted path early and hands the ball to physics.
+        /// Entering the outer trigger of a thrown ball ends the scripted path early and hands the
+        /// ball to physics; a ball waiting in the holder ignores it.
         /// </summary>
         void OnExternalTriggerEnter(Collider other,Collider thisCol)
         {
+            if (!thrown)
+                return;
             tweenable.DOKill();
             rb.isKinematic = false;
         }

@@ -133,6 +133,7 @@ namespace Game
                 // The patrol loop is killed first, or it would keep pulling the paw back while it
                 // retracts.
                 patrolTween?.Kill();
+                patrolTween = null;
                 transform.DOLocalMove(initLocPos, showHideTime);
 
                 mainTarget?.Release();
@@ -193,6 +194,7 @@ namespace Game
                 if (!secondaryTarget || !secondaryTarget.GOIsActiveSelf())
                 {
                     patrolTween?.Kill();
+                    patrolTween = null;
                     transform.DOMove(mainTarget.transform.position, showHideTime);
                 }
             }

@@ -96,8 +96,9 @@ namespace Game {
             }
 
             // Right after spawning this is true only if every cup fetched is already scored; in
-            // that case it spawns again and the event is not raised.
-            if (AllCleared) {
+            // that case it spawns again and the event is not raised. A rack with no slots fetches
+            // no cup, so it is not spawned again.
+            if (spawnPositions.Count > 0 && AllCleared) {
                 SpawnAll();
             } else {
                 this.AddEvent(new CupHolderSpawnAllEvent());

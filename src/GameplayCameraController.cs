@@ -53,6 +53,8 @@ namespace Game {
         public void _Reset() {
             StopDrunkFx();
 
+            bearOnTableSideFovTween?.Kill();
+            bearOnTableSideFovTween = null;
             camera.fieldOfView = defaultFov;
             targetFov = defaultFov;
 
@@ -84,6 +86,7 @@ namespace Game {
             if (e.to == Bear.AiState.StandOnTableSide) {
                 targetFov = bearOnTableSideFov;
 
+                bearOnTableSideFovTween?.Kill();
                 bearOnTableSideFovTween = camera.DOFieldOfView(
                     bearOnTableSideFov,
                     onBearChangeStateFovTweenTime
@@ -93,6 +96,7 @@ namespace Game {
             } else if (e.from == Bear.AiState.StandOnTableSide) {
                 targetFov = defaultFov;
 
+                bearOnTableSideFovTween?.Kill();
                 bearOnTableSideFovTween = camera.DOFieldOfView(
                     defaultFov,
                     onBearChangeStateFovTweenTime

@@ -74,6 +74,11 @@ namespace Tests
             Do("press 540 300", "move 540 310", "release", "wait 1");
             Assert.Same(first, holder.ball);
             Assert.DoesNotContain("ball throw", Output);
+            var stray = new GameObject("stray").AddComponent<SphereCollider>(); // touches the waiting ball
+            (stray.radius, stray.transform.position) = (0.05f, first.inner.position);
+            Wait(0.5f);
+            Object.Destroy(stray.gameObject);
+            Assert.Equal(Vector3.zero, first.tweenable.localPosition);
             ThrowAt(0.12f, 0.5f); // between two cups, still in flight
             Assert.Contains("audio play ball throw", Output);
             Assert.True(first.thrown);

@@ -130,6 +130,7 @@ namespace Tests
             Assert.Equal(Bear.AiState.Taunt, bear.State);
             Wait(2.5f);
             Assert.Equal(Bear.AiState.Idle, bear.State);
+            Assert.Equal(60, Camera.main.fieldOfView, 1); // left the table side before the camera widened
             bear.State = Bear.AiState.Taunt;
             Assert.Equal(Bear.AiState.Idle, bear.State);
             bear.State = Bear.AiState.Disapprove;
@@ -153,6 +154,35 @@ namespace Tests
             Assert.Equal(TableSide.None, bear.TableSide);
             Assert.Same(bear.pawR.transform, bear.ik.solver.rightHandEffector.target);
             Assert.Same(bear.pawL.transform, bear.ik.solver.leftHandEffector.target);
+        }
+
+        [Fact]
+        public void BearPaw_AfterAPatrol_ReachesAStaticTargetInItsShowHideTime()
+        {
+            NewGame();
+            StartRun();
+            var paw = Find<Bear>().pawL;
+            paw.FindAndSetPatrolTargets();
+            paw.ReachTargets();
+            Wait(1);
+            Assert.NotNull(paw.patrolTween);
+            paw.ReleaseTargets();
+            Wait(1);
+            paw.FindAndSetStaticTarget();
+            paw.ReachTargets();
+            Wait(paw.showHideTime + 0.05f);
+            Assert.Equal(0, Vector3.Distance(paw.mainTarget.transform.position, paw.transform.position), 4);
+        }
+
+        [Fact]
+        public void CupsHolder_ARackWithNoCups_StartsARunWithNone()
+        {
+            NewGame();
+            Find<CupsHolder>().spawnPositions.Clear(); // as a rack with no child cups
+            StartRun();
+            Assert.Equal(ScreenID.Gameplay, C.I.screenM.Current);
+            Assert.Empty(Find<CupsHolder>().ActiveCups);
+            Assert.Contains("analytics levelStart level=0", Output);
         }
 
         [Fact]
